@@ -1,5 +1,5 @@
 using Autofac;
-using Microsoft.Extensions.CommandLineUtils;
+using McMaster.Extensions.CommandLineUtils;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Linq;
@@ -43,6 +43,7 @@ namespace Zendedex.SecretServer.Client
                         var app = new CommandLineApplication(true)
                         {
                             Name = "tss",
+                            ClusterOptions = false,
                             Description = resourceManager.GetString("cli_description"),
                             FullName = resourceManager.GetString("cli_full_name"),
                             ExtendedHelpText = resourceManager.GetString("cli_extended_help_text")
@@ -101,7 +102,7 @@ namespace Zendedex.SecretServer.Client
                                     args = app.TssPrompt(resourceManager.GetString("command_prompt") + " " +  resourceManager.GetString("help_hint") + " -?|-h|--help ", null, cts.Token).SplitArgs();
                                 }
 
-                                args = args.Union(new string[] { "-i" }).ToArray();
+                                args = args.Concat(new string[] { "-i" }).ToArray();
                             }
                         }
                         catch (AggregateException ex)

@@ -1,5 +1,5 @@
 using Autofac;
-using Microsoft.Extensions.CommandLineUtils;
+using McMaster.Extensions.CommandLineUtils;
 using System;
 using System.IO;
 using System.Reflection;
