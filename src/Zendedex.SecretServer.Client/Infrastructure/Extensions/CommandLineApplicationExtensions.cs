@@ -1,12 +1,16 @@
 using Autofac;
 using McMaster.Extensions.CommandLineUtils;
+using Microsoft.Extensions.Logging;
 using System;
 using System.IO;
+using System.Net;
 using System.Reflection;
+using System.Resources;
 using System.Threading;
 using System.Threading.Tasks;
 using Zendedex.SecretServer.Client.Infrastructure.Apps;
 using Zendedex.SecretServer.Client.Infrastructure.Attributes;
+using Zendedex.SecretServer.Sdk.Infrastructure.Models;
 
 namespace Zendedex.SecretServer.Client.Infrastructure.Extensions
 {
@@ -121,6 +125,36 @@ namespace Zendedex.SecretServer.Client.Infrastructure.Extensions
             }
 
             return app;
+        }
+
+        /// <summary>
+        /// Writes why a request failed, ending with the named message; returns false when it did not fail
+        /// </summary>
+        public static async Task<bool> WriteFailureAsync<T>(this CommandLineApplication app, ApiResponse<T> response, ILogger logger, ResourceManager resourceManager, string failedMessageName)
+        {
+            if (response.IsSuccessStatusCode)
+            {
+                return false;
+            }
+
+            if (response.StatusCode == HttpStatusCode.Unauthorized)
+            {
+                await app.Out.WriteLineAsync(resourceManager.GetString("secret_app_credentials_not_present"));
+                return true;
+            }
+
+            logger.LogWarning(response.ReasonPhrase);
+
+            await app.Out.WriteLineAsync($"Status : {(int)response.StatusCode} - {response.ReasonPhrase}");
+
+            if (!string.IsNullOrWhiteSpace(response.Content))
+            {
+                await app.Out.WriteLineAsync(response.Content);
+            }
+
+            await app.Out.WriteLineAsync(resourceManager.GetString(failedMessageName));
+
+            return true;
         }
     }
 }
