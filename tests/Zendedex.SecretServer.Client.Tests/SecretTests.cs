@@ -80,6 +80,9 @@ namespace Zendedex.SecretServer.Client.Tests
                 Assert.Equal("webadmin", tss.Run("secret", "-s", "1", "-f", "username").Output.Trim());
                 Assert.Equal(2, tss.Run("secret", "-s", "2").ExitCode);
 
+                tss.Run("cache", "-s", "1");
+                Assert.Equal(0, tss.Run("secret", "-s", "1").ExitCode);
+
                 tss.Run("cache", "-b");
                 Assert.Equal(2, tss.Run("secret", "-s", "1").ExitCode);
             }
