@@ -82,6 +82,7 @@ namespace Zendedex.SecretServer.Client
 
                             if (result == 9999)
                             {
+                                result = ExitCode.Success;
                                 cts.Cancel();
                                 break;
                             }
@@ -99,7 +100,7 @@ namespace Zendedex.SecretServer.Client
                             {
                                 while (!args.Any())
                                 {
-                                    args = app.TssPrompt(resourceManager.GetString("command_prompt") + " " +  resourceManager.GetString("help_hint") + " -?|-h|--help ", null, cts.Token).SplitArgs();
+                                    args = (app.TssPrompt(resourceManager.GetString("command_prompt") + " " +  resourceManager.GetString("help_hint") + " -?|-h|--help ", null, cts.Token) ?? "exit").SplitArgs();
                                 }
 
                                 args = args.Concat(new string[] { "-i" }).ToArray();
@@ -111,11 +112,13 @@ namespace Zendedex.SecretServer.Client
                             {
                                 app.Out.WriteLine(isVerbose ? inner.ToString() : inner.Message);
                             }
+                            result = ExitCode.Failure;
                             args = new string[0];
                         }
                         catch (Exception ex)
                         {
                             app.Out.WriteLine(isVerbose ? ex.ToString() : ex.Message);
+                            result = ExitCode.Failure;
                             args = new string[0];
                         }
                         finally

@@ -32,6 +32,10 @@ namespace Zendedex.SecretServer.Client.Tests
             Assert.Contains("Dynamically Initializes the application", _tss.Run().Output);
             Assert.Contains("Usage: tss [options] [command]", _tss.Run("-h").Output);
             Assert.Contains("Removes all cached entries prior to issuing the command", _tss.Run("cache", "-h").Output);
+
+            var unknown = _tss.Run("status", "-x");
+            Assert.Equal(2, unknown.ExitCode);
+            Assert.Contains("Unrecognized option '-x'", unknown.Output);
         }
 
         [Fact]
@@ -40,9 +44,14 @@ namespace Zendedex.SecretServer.Client.Tests
             var result = _tss.RunWith("cache -s 1 -a 1\ncache -c\nexit\n", "-i", "-q");
 
             Assert.Contains("|___/\\___|\\__||_|", result.Output);
+            Assert.Equal(0, result.ExitCode);
             Assert.Contains("tss>", result.Output);
             Assert.Equal(2, result.Output.Split("Strategy : ServerThenCache, Max Age : 1 minute\n").Length - 1);
             Assert.Contains("|_|  \\___| |_|  |_|_|_|", result.Output);
+
+            var ended = _tss.RunWith("cache -c\n", "-i", "-q");
+            Assert.Contains("Strategy : ServerThenCache", ended.Output);
+            Assert.Contains("|_|  \\___| |_|  |_|_|_|", ended.Output);
         }
 
         [Fact]
