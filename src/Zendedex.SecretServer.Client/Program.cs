@@ -73,14 +73,14 @@ namespace Zendedex.SecretServer.Client
                                 app.ShowHelp();
                             }
 
-                            return 0;
+                            return ExitCode.Success;
                         });
 
                         try
                         {
                             result = app.Execute(args);
 
-                            if (result == 9999)
+                            if (result == ExitCode.Terminate)
                             {
                                 result = ExitCode.Success;
                                 cts.Cancel();
@@ -91,7 +91,7 @@ namespace Zendedex.SecretServer.Client
                             // first time through we will cache this
                             if (isInteractiveActive == false)
                             {
-                                isInteractiveActive = isInteractiveOption.HasValue() || result == 9998;
+                                isInteractiveActive = isInteractiveOption.HasValue() || result == ExitCode.Interactive;
                             }
                             
                             args = new string[0];

@@ -56,13 +56,13 @@ namespace Zendedex.SecretServer.Client.Infrastructure.Apps
         {
             if (!IsInteractive)
             {
-                return 0;
+                return ExitCode.Success;
             }
 
             return ExitCode.Interactive;
         }
 
-        public int Failure(int exitCode = 2)
+        public int Failure(int exitCode = ExitCode.Failure)
         {
             if (!IsInteractive)
             {
