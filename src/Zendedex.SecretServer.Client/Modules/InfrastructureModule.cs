@@ -52,9 +52,9 @@ namespace Zendedex.SecretServer.Client.Modules
             {
                 foreach (var commandInput in args)
                 {
-                    var display = commandInput.ToLowerInvariant();
+                    var input = commandInput.ToLowerInvariant();
 
-                    if (display == "version" || display == "-?" || display == "-h" || display == "--help")
+                    if (input == "version" || input == "-?" || input == "-h" || input == "--help")
                     {
                         suppressWarnings = true;
                         break;
