@@ -125,7 +125,7 @@ namespace Zendedex.SecretServer.Client.Apps
             var args = new SdkClientAccountCreateArgs
             {
                 ClientId = Guid.NewGuid(),
-                Name = $"{Environment.MachineName}",
+                Name = Environment.MachineName,
                 Description = $"Machine : {Environment.MachineName}, OS : {System.Runtime.InteropServices.RuntimeInformation.OSArchitecture} - {System.Runtime.InteropServices.RuntimeInformation.FrameworkDescription} {System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture}",
                 RuleName = ruleName,
                 OnboardingKey = onboardingKey
